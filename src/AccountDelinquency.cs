@@ -7,7 +7,7 @@ using Welririx.Core.Entity;
 namespace Welririx.Billing
 {
 	public class Resolution { public String Code { get; set; } }
-	/// <summary>A key of 1 means the delinquency has no collection or no lien.</summary>
+	/// <summary>A key of 1 or below means the delinquency has no collection or no lien.</summary>
 	public class Collections { public int CollectionsKey { get; set; } = 1; public Resolution Resolution { get; } = new Resolution(); }
 	public class Lien { public int LienKey { get; set; } = 1; public Resolution Resolution { get; } = new Resolution(); }
 

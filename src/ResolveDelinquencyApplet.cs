@@ -137,17 +137,16 @@ namespace Welririx.Billing
 					if (objResolutionEditBox != null && objResolutionGroupArea != null) {
 						IAccountDelinquency compAccountDelinquency = (IAccountDelinquency) CompList.GetByID(m_CompId_AccountDelinquency);
 						if (compAccountDelinquency != null) {
-							// These tests use "!= 1" while InitView uses "> 1", so keys of zero or
-							// below also choose this branch here. The order must match the branch
+							// These tests use "> 1" as InitView does. The order must match the branch
 							// order in OnClickSave so the code read on save is the one the edit
 							// box was bound to.
-							if (compAccountDelinquency.AddressLien.LienKey != 1) {
+							if (compAccountDelinquency.AddressLien.LienKey > 1) {
 								objResolutionGroupArea.Title = "Liens Resolution";
 								objResolutionEditBox.Bind = "DelinquencyHistory.AddressLien.Resolution.Code";
-							} else if (compAccountDelinquency.ParcelLien.LienKey != 1) {
+							} else if (compAccountDelinquency.ParcelLien.LienKey > 1) {
 								objResolutionGroupArea.Title = "Liens Resolution";
 								objResolutionEditBox.Bind = "DelinquencyHistory.ParcelLien.Resolution.Code";
-							} else if (compAccountDelinquency.Collections.CollectionsKey != 1) {
+							} else if (compAccountDelinquency.Collections.CollectionsKey > 1) {
 								objResolutionGroupArea.Title = "Collections Resolution";
 								objResolutionEditBox.Bind = "DelinquencyHistory.Collections.Resolution.Code";
 							} else {
@@ -181,11 +180,11 @@ namespace Welririx.Billing
 					// Same branch order as InitialLoad; the resolution code is read from whichever
 					// sub-object the edit box was bound to, so reordering either method alone
 					// reads an empty or wrong code.
-					if (compAccountDelinquency.AddressLien.LienKey != 1) {
+					if (compAccountDelinquency.AddressLien.LienKey > 1) {
 						strResolutionCode = compDelinquencyHistory.AddressLien.Resolution.Code;
-					} else if (compAccountDelinquency.ParcelLien.LienKey != 1) {
+					} else if (compAccountDelinquency.ParcelLien.LienKey > 1) {
 						strResolutionCode = compDelinquencyHistory.ParcelLien.Resolution.Code;
-					} else if (compAccountDelinquency.Collections.CollectionsKey != 1) {
+					} else if (compAccountDelinquency.Collections.CollectionsKey > 1) {
 						strResolutionCode = compDelinquencyHistory.Collections.Resolution.Code;
 					} else {
 						strResolutionCode = compDelinquencyHistory.Resolution.Code;

@@ -32,6 +32,7 @@ public class ResolveDelinquencyAppletTests
 	[InlineData(3, "Resolve Lien", "Liens Resolution", "DelinquencyHistory.AddressLien.Resolution.Code")]
 	[InlineData(4, "Resolve Lien", "Liens Resolution", "DelinquencyHistory.ParcelLien.Resolution.Code")]
 	[InlineData(5, "Resolve Collections", "Liens Resolution", "DelinquencyHistory.AddressLien.Resolution.Code")]
+	[InlineData(6, "Resolve Collections", "Collections Resolution", "DelinquencyHistory.Collections.Resolution.Code")]
 	public void InitViewOpensTheWindowTitledAndBoundForTheRecord(int nKey, String strTitle, String strGroupTitle, String strBind) {
 		Assert.True(Open(nKey).IsSuccess);
 		Assert.Equal((strTitle, 400, 286, true), (m_Applet.Window.Title, m_Applet.Window.Width, m_Applet.Window.Height, m_Applet.Window.IsOpen));
@@ -53,12 +54,14 @@ public class ResolveDelinquencyAppletTests
 		Assert.Equal(ResolveDelinquencyApplet.ResultCodesApplet.NULLComponentInCompList, resSuccess.Code);
 	}
 
-	[Fact]
-	public void SaveResolvesTheRecordWithTheTypedCodeAndClosesTheWindow() {
-		Open(4);
+	[Theory]
+	[InlineData(4, "4,1,1,8,42,PAID")]
+	[InlineData(6, "6,5,0,0,42,PAID")]
+	public void SaveResolvesTheRecordWithTheTypedCodeAndClosesTheWindow(int nKey, String strRecord) {
+		Open(nKey);
 		Assert.True(Save("PAID").IsSuccess);
 		Assert.False(m_Applet.Window.IsOpen || m_Applet.Window.Cancelled);
-		Assert.Contains("4,1,1,8,42,PAID", File.ReadAllLines(AccountDelinquency.DataFile));
+		Assert.Contains(strRecord, File.ReadAllLines(AccountDelinquency.DataFile));
 	}
 
 	[Fact]
