@@ -96,7 +96,7 @@ namespace Welririx.Billing
 					resSuccess += OpenModalWindow(this.PageUrl, 240 * 5/3, 286, strModalTitle);
 				}
 			} else {
-				resSuccess += new Result(this, (long) ResultCodesApplet.NULLComponentInCompList,
+				resSuccess += new Result(this, ResultCodesApplet.NULLComponentInCompList,
 					ResultSeverity.Error, "AccountDelinquency Object is null in InitView.");
 			}
 			return resSuccess;
@@ -155,7 +155,7 @@ namespace Welririx.Billing
 						}
 					}
 				} else {
-					resSuccess += new Result(this, (long) ResultCodesApplet.NULLComponentInCompList,
+					resSuccess += new Result(this, ResultCodesApplet.NULLComponentInCompList,
 						ResultSeverity.Error, "DelinquencyHistory Object is null in InitLoad.");
 				}
 			}
@@ -201,7 +201,7 @@ namespace Welririx.Billing
 						resSuccess += CloseModalView(true, "Cancel");
 					}
 				} else {
-					resSuccess += new Result(this, (long) ResultCodesApplet.NULLComponentInCompList,
+					resSuccess += new Result(this, ResultCodesApplet.NULLComponentInCompList,
 						ResultSeverity.Error, "DelinquencyHistory or Account Delinquency Object is null in OnClickSave.");
 				}
 			}
