@@ -91,9 +91,7 @@ namespace Welririx.Billing
 						resSuccess += Strings.LoadLocalString(ref strModalTitle, this, m_Title_Lien);
 					}
 					
-					// The width works out to 400 (240 * 5 = 1200, then / 3); integer arithmetic
-					// keeps it exact.
-					resSuccess += OpenModalWindow(this.PageUrl, 240 * 5/3, 286, strModalTitle);
+					resSuccess += OpenModalWindow(this.PageUrl, 400, 286, strModalTitle);
 				}
 			} else {
 				resSuccess += new Result(this, ResultCodesApplet.NULLComponentInCompList,
